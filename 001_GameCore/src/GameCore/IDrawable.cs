@@ -1,0 +1,9 @@
+using Microsoft.Xna.Framework.Graphics;
+
+namespace GameCore
+{
+    interface IDrawable
+    {
+        void Draw(SpriteBatch spriteBatch);
+    }
+}

@@ -1,0 +1,7 @@
+namespace GameCore
+{
+    interface IDrawableGizmo
+    {
+        void OnDrawGizmos();
+    }
+}

@@ -1,0 +1,7 @@
+namespace GameCore
+{
+    interface IUpdateable
+    {
+        void Update();
+    }
+}

@@ -1,0 +1,19 @@
+using Microsoft.Xna.Framework;
+
+namespace GameCore.UI
+{
+    class StackedSpriteUI : StackedSprite
+    {
+        public StackedSpriteUI(TiledTexture tiledTexture) : base(tiledTexture)
+        {
+            layer = 6;
+        }
+
+        public override bool IsVisible => true;
+
+        public override float GetDepth(int layerIndex)
+        {
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace SpaceStationTycoon
+{
+    public enum BuildingType
+    {
+        Node,
+        Miner,
+        MissileLauncher,
+        Station
+    }
+}

@@ -1,0 +1,128 @@
+using GameCore;
+
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace SpaceStationTycoon
+{
+  internal class Miner : Building
+  {
+    private Line2D lineToAsteroid;
+
+    private Asteroid asteroid;
+    private float mineTime;
+    private float blinkTime;
+    private readonly Indicator connectionIndicator;
+    private readonly float blinkDuration = 0.1f;
+
+    public Miner(BuildingInfo buildingInfo) : base(buildingInfo)
+    {
+      connectionIndicator = CreateConnectionIndicator();
+
+      MaxHealth = 250;
+      Health = MaxHealth;
+
+      mineTime = 1;
+    }
+
+    public override void Update()
+    {
+      if (IsConnectedToBase)
+      {
+        mineTime -= Time.DeltaTime;
+      }
+      else
+      {
+        lineToAsteroid.color = Palette.DarkRed;
+      }
+
+      if (mineTime <= 0)
+      {
+        MineResources(100);
+        if (asteroid.Resources <= 0)
+        {
+          mineTime = 3;
+        }
+        else
+        {
+          mineTime = 1;
+        }
+      }
+
+      if (blinkTime > 0)
+      {
+        blinkTime -= Time.DeltaTime;
+        lineToAsteroid.color = Palette.Blue;
+      }
+      else
+      {
+        lineToAsteroid.color = Palette.DarkBlue;
+      }
+
+      lineToAsteroid.dashSize = IsConnectedToBase ? 0 : 5;
+      base.Update();
+    }
+
+    protected override void OnConnectionChanged(bool isConnected)
+    {
+      connectionIndicator.SetActive(!isConnected);
+    }
+
+    private void MineResources(float amount)
+    {
+      if (asteroid != null)
+      {
+        if(asteroid.Resources <= 0)
+        {
+          Color = Palette.GrayedOut;
+          lineToAsteroid.Destroy();
+          ParticleText text = new ParticleText(Scene.Assets.GetAsset<SpriteFont>("Efforts"), asteroid.Position)
+          {
+            Position = Camera.WorldToViewportPoint(asteroid.Position),
+            text = "Asteroid depleted!",
+            color = Palette.DarkGray,
+            targetOffset = new Vector2(0, -25),
+            FontSize = 1.5f
+          };
+          
+          return;
+        }
+
+        float remainder = asteroid.RemoveResources(amount);
+        Player.Instance.Resources += remainder;
+
+        ParticleText text2 = new ParticleText(Scene.Assets.GetAsset<SpriteFont>("Efforts"), Position)
+        {
+          Position = Camera.WorldToViewportPoint(Position),
+          text = $"+{remainder}",
+          color = Palette.Blue,
+          targetOffset = new Vector2(0, -25),
+          FontSize = 1.5f
+        };
+
+        blinkTime = blinkDuration;
+      }
+    }
+
+    public void ConnectToAsteroid(Asteroid asteroid)
+    {
+      this.asteroid = asteroid;
+      lineToAsteroid = new Line2D();
+      Rotation = (asteroid.Position - Position).GetAngle();
+      lineToAsteroid = new Line2D()
+      {
+        start = Position,
+        end = asteroid.Position,
+        color = Palette.DarkBlue,
+        thickness = 2,
+      };
+    }
+
+    public override void Destroy(float delay = 0)
+    {
+      lineToAsteroid.Destroy(delay);
+      connectionIndicator.Destroy(delay);
+      base.Destroy(delay);
+    }
+  }
+}
