@@ -74,7 +74,7 @@ namespace SpaceStationTycoon
 
         public override void Initialize()
         {
-            camera = new Camera(Screen.Viewport, flipY: true); // this more closely resembles a normal coordinate system
+            camera = new Camera(Screen.Viewport, true);
 
             canvas = new Canvas(); // singleton (for now...)
 

@@ -34,7 +34,7 @@ internal class ParticleText : UI.Text
     {
         this.Destroy(1.5f);
         startColor = color;
-        endColor = new Color(startColor.R, startColor.G, startColor.B, 0);
+        endColor = new Color(startColor.R, startColor.G, startColor.B, (byte)0);
         base.Awake();
     }
 

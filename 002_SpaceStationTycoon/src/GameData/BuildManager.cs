@@ -7,6 +7,7 @@ using Microsoft.Xna.Framework.Input;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using UI = GameCore.UI;
 
 namespace SpaceStationTycoon
 {
@@ -167,7 +168,7 @@ namespace SpaceStationTycoon
                 if (buildingInfo.type == BuildingType.Miner)
                 {
 
-                    closestAsteroids = GameManager.Instance.GetClosestTransforms(GameManager.Instance.asteroids, worldPosition, 1);
+                    closestAsteroids = GameManager.Instance.GetClosestTransforms<ITransform>(GameManager.Instance.asteroids, worldPosition, 1);
 
                     valid = valid && closestAsteroids[0].Item2 <= Mathf.Pow(100, 2);
                     previewModel.Rotation = (closestAsteroids[0].Item1.Position - worldPosition).GetAngle();

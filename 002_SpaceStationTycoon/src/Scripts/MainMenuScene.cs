@@ -2,11 +2,12 @@ using System;
 using System.Text;
 using GameCore;
 using GameCore.UI;
-using GameCore.Extensions;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Media;
+
+using Random = GameCore.Random;
 
 namespace SpaceStationTycoon
 {

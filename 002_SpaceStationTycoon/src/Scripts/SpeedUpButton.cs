@@ -1,7 +1,6 @@
 using System;
 using GameCore.UI;
 using GameCore;
-using GameCore.Extensions;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;

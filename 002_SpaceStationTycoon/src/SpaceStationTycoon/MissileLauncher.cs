@@ -61,7 +61,7 @@ namespace SpaceStationTycoon
 
     private void FireMissile(Tuple<ITransform, float> closestEnemies)
     {
-      Projectile projectile = new Projectile(missileTexture, (Entity)closestEnemies.Item1)
+      Projectile projectile = new Projectile(missileTexture, (Entity)closestEnemies.Item1, GameSettings.MISSILE_LAUNCHER_DAMAGE)
       {
         Position = Position,
         speed = 300

@@ -18,7 +18,7 @@ namespace GameCore
             public static Texture2D particleSystemIcon;
         }
 
-        public static void Initialize(SpriteBatch spriteBatch, SpriteFont font, bool enable)
+        public static void Initialize(SpriteBatch spriteBatch, SpriteFont font, bool enable = false)
         {
             Gizmos.spriteBatch = spriteBatch;
             Gizmos.font = font;

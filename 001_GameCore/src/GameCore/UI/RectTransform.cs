@@ -17,7 +17,7 @@ namespace GameCore.UI
         public RectTransform()
         {
             Pivot = new Vector2(0.5f, 0.5f);
-            layer = Layer.UI;
+            layer = (int)Scene.Layer.UI;
         }
 
         public override bool IsVisible => true;

@@ -9,7 +9,18 @@ namespace GameCore.UI
         Left = 0x01,
         Right = 0x02,
         Top = 0x04,
-        Bottom = 0x08
+        Bottom = 0x08,
+
+        TopLeft = Left | Top,
+        TopCenter = Top,
+        TopRight = Right | Top,
+        MiddleLeft = Left,
+        CenterLeft = Left,
+        BottomLeft = Left | Bottom,
+        BottomCenter = Bottom,
+        BottomRight = Right | Bottom,
+        NorthWest = Left | Top,
+        East = Right
     }
 
     public delegate void MouseEventHandler();

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GameCore;
-using GameCore.Extensions;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
@@ -21,7 +20,7 @@ namespace SpaceStationTycoon
 			}
 		}
 
-		public Station(BuildingInfo buildingInfo, bool isMainBase)
+		public Station(BuildingInfo buildingInfo, bool isMainBase = false)
 			: base(buildingInfo)
 		{
 			this.isMainBase = isMainBase;

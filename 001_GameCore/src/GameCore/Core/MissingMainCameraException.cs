@@ -1,0 +1,11 @@
+using System;
+
+namespace GameCore
+{
+    public class MissingMainCameraException : Exception
+    {
+        public MissingMainCameraException(string message) : base(message)
+        {
+        }
+    }
+}
