@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
+using GameCore;
+using GameCore.UI;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace SpaceStationTycoon.Tests
+{
+    /// <summary>
+    ///     The one MainGame of the test run, started as Program.Main starts it (it needs a display: xvfb-run).
+    ///     Frames go through MainGame.Update with a test clock; keys go into the keyboard list of MonoGame's
+    ///     SDL platform, the pointer is moved with Mouse.SetPosition and the buttons are pressed with xdotool.
+    /// </summary>
+    public sealed class GameDriver
+    {
+        const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+
+        static readonly MethodInfo update = typeof(Game).GetMethod("Update", Hidden);
+        static readonly MethodInfo draw = typeof(Game).GetMethod("Draw", Hidden);
+        static readonly List<Keys> keys = (List<Keys>)typeof(Keyboard).GetField("_keys", Hidden).GetValue(null);
+        static readonly FieldInfo scrollY = typeof(Mouse).GetField("ScrollY", Hidden);
+        static readonly HashSet<Scene> loaded = (HashSet<Scene>)typeof(SceneManager).GetField("loaded", Hidden).GetValue(null);
+        static readonly List<Scene> added = (List<Scene>)typeof(SceneManager).GetField("addedScenes", Hidden).GetValue(null);
+
+        TimeSpan total;
+
+        internal MainGame Game { get; }
+        internal Scene StartScene { get; }
+        internal Camera StartCamera { get; }
+
+        public GameDriver()
+        {
+            System.IO.File.Delete(Settings.FILE_NAME);
+            Game = new MainGame();
+            Game.RunOneFrame();
+            StartScene = SceneManager.ActiveScene;
+            StartCamera = Camera.main;
+        }
+
+        internal static bool IsLoaded(Scene scene) => loaded.Contains(scene);
+
+        internal void Frame(float seconds = 1 / 60f)
+        {
+            var elapsed = TimeSpan.FromSeconds(seconds);
+            total += elapsed;
+            update.Invoke(Game, new object[] { new GameTime(total, elapsed) });
+        }
+
+        internal void Run(float seconds, float step = 1 / 60f)
+        {
+            for (float time = 0; time < seconds; time += step)
+                Frame(step);
+        }
+
+        internal bool RunUntil(Func<bool> condition, float seconds, float step = 1 / 60f)
+        {
+            for (float time = 0; time < seconds && !condition(); time += step)
+                Frame(step);
+            return condition();
+        }
+
+        internal void Draw() => draw.Invoke(Game, new object[] { new GameTime(total, TimeSpan.Zero) });
+
+        internal void Hold(params Keys[] pressed)
+        {
+            keys.AddRange(pressed);
+        }
+
+        internal void Release()
+        {
+            keys.Clear();
+        }
+
+        internal void Press(params Keys[] pressed)
+        {
+            Hold(pressed);
+            Frame();
+            Release();
+            Frame();
+        }
+
+        internal void Scroll(int amount)
+        {
+            scrollY.SetValue(null, (int)scrollY.GetValue(null) + amount);
+            Frame();
+        }
+
+        internal void MoveMouse(Vector2 screenPosition)
+        {
+            Mouse.SetPosition((int)screenPosition.X, (int)screenPosition.Y);
+        }
+
+        internal void MouseDown(int button = 0) => Xdotool("mousedown", button);
+
+        internal void MouseUp(int button = 0) => Xdotool("mouseup", button);
+
+        internal void Click(Vector2 screenPosition, int button = 0)
+        {
+            MoveMouse(screenPosition);
+            Frame();
+            MouseDown(button);
+            Frame();
+            MouseUp(button);
+            Frame();
+        }
+
+        internal void ClickWorld(Vector2 worldPosition, int button = 0) => Click(Camera.WorldToViewportPoint(worldPosition), button);
+
+        static void Xdotool(string action, int button)
+        {
+            using var process = Process.Start("xdotool", $"{action} {new[] { 1, 3, 2 }[button]}");
+            process.WaitForExit();
+        }
+
+        /// <summary>The live objects of a type in the active scene.</summary>
+        internal IEnumerable<T> All<T>(Scene scene = null) => (scene ?? SceneManager.ActiveScene).layers.Values
+            .SelectMany(layer => layer).OfType<T>().Where(o => !((GameObject)(object)o).IsDestroyed);
+
+        internal Text Label(string text, Scene scene = null) => All<Text>(scene).SingleOrDefault(t => t.text == text && t.ActiveInScene);
+
+        internal Button ButtonOf(string text, Scene scene = null) => (Button)Label(text, scene)?.Parent;
+
+        internal void ClickButton(string text) => Click(ButtonOf(text).Position);
+
+        /// <summary>Leaves every scene and loads the given one, as the game's own scene changes do.</summary>
+        internal T Open<T>(T scene) where T : Scene
+        {
+            Release();
+            foreach (var old in loaded)
+                SceneManager.UnloadScene(old);
+            added.Clear();
+            SceneManager.LoadScene(scene);
+            Frame();
+            Frame();
+            return scene;
+        }
+
+        /// <summary>A new game, loaded through the loading screen as Retry and Replay load it.</summary>
+        internal MainScene StartGame()
+        {
+            var mainScene = new MainScene();
+            var loadingScreen = Open(new LoadingScreen(mainScene));
+            Assert.True(RunUntil(() => Label("Press any key to continue", loadingScreen) != null, 3, 0.1f));
+            Press(Keys.Enter);
+            Assert.True(RunUntil(() => !IsLoaded(loadingScreen), 2, 0.05f));
+            Run(0.5f, 0.1f);
+            return mainScene;
+        }
+    }
+
+    [CollectionDefinition("Game")]
+    public class GameCollection : ICollectionFixture<GameDriver>
+    {
+    }
+}
