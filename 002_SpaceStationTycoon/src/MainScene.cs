@@ -89,6 +89,8 @@ namespace SpaceStationTycoon
             // quest panel
             new QuestPanel(canvas);
 
+            new CameraController(camera).screenEdgeMove = settings.ScreenEdgeMove;
+
             //options menu
             var options = new OptionsMenu(canvas)
             {
@@ -97,8 +99,6 @@ namespace SpaceStationTycoon
             options.Hide();
             options.Close += OptionsMenu_Close;
             options.ApplySettings(settings);
-
-            new CameraController(camera).screenEdgeMove = settings.ScreenEdgeMove;
 
             Player.Instance.Resources = GameSettings.START_RESOURCES;
             buildMenu = new BuildMenu(canvas);

@@ -27,6 +27,8 @@ namespace SpaceStationTycoon.Tests
         static readonly HashSet<Scene> loaded = (HashSet<Scene>)typeof(SceneManager).GetField("loaded", Hidden).GetValue(null);
         static readonly List<Scene> added = (List<Scene>)typeof(SceneManager).GetField("addedScenes", Hidden).GetValue(null);
 
+        readonly object platform;
+        readonly MethodInfo pumpEvents;
         TimeSpan total;
 
         internal MainGame Game { get; }
@@ -37,6 +39,8 @@ namespace SpaceStationTycoon.Tests
         {
             System.IO.File.Delete(Settings.FILE_NAME);
             Game = new MainGame();
+            platform = typeof(Game).GetField("Platform", Hidden).GetValue(Game);
+            pumpEvents = platform.GetType().GetMethod("SdlRunLoop", Hidden);
             Game.RunOneFrame();
             StartScene = SceneManager.ActiveScene;
             StartCamera = Camera.main;
@@ -48,6 +52,7 @@ namespace SpaceStationTycoon.Tests
         {
             var elapsed = TimeSpan.FromSeconds(seconds);
             total += elapsed;
+            pumpEvents.Invoke(platform, null);
             update.Invoke(Game, new object[] { new GameTime(total, elapsed) });
         }
 
@@ -95,9 +100,9 @@ namespace SpaceStationTycoon.Tests
             Mouse.SetPosition((int)screenPosition.X, (int)screenPosition.Y);
         }
 
-        internal void MouseDown(int button = 0) => Xdotool("mousedown", button);
+        internal void MouseDown(int button = 0) => Xdotool("mousedown", button, ButtonState.Pressed);
 
-        internal void MouseUp(int button = 0) => Xdotool("mouseup", button);
+        internal void MouseUp(int button = 0) => Xdotool("mouseup", button, ButtonState.Released);
 
         internal void Click(Vector2 screenPosition, int button = 0)
         {
@@ -111,11 +116,23 @@ namespace SpaceStationTycoon.Tests
 
         internal void ClickWorld(Vector2 worldPosition, int button = 0) => Click(Camera.WorldToViewportPoint(worldPosition), button);
 
-        static void Xdotool(string action, int button)
+        /// <summary>Presses or releases a real button, and waits until SDL has seen it.</summary>
+        void Xdotool(string action, int button, ButtonState expected)
         {
-            using var process = Process.Start("xdotool", $"{action} {new[] { 1, 3, 2 }[button]}");
-            process.WaitForExit();
+            using (var process = Process.Start("xdotool", $"{action} {new[] { 1, 3, 2 }[button]}"))
+                process.WaitForExit();
+
+            var watch = Stopwatch.StartNew();
+            while (ButtonOf(Mouse.GetState(), button) != expected && watch.ElapsedMilliseconds < 2000)
+            {
+                System.Threading.Thread.Sleep(5);
+                pumpEvents.Invoke(platform, null);
+            }
+            Assert.Equal(expected, ButtonOf(Mouse.GetState(), button));
         }
+
+        static ButtonState ButtonOf(MouseState state, int button) =>
+            new[] { state.LeftButton, state.RightButton, state.MiddleButton }[button];
 
         /// <summary>The live objects of a type in the active scene.</summary>
         internal IEnumerable<T> All<T>(Scene scene = null) => (scene ?? SceneManager.ActiveScene).layers.Values
@@ -125,7 +142,7 @@ namespace SpaceStationTycoon.Tests
 
         internal Button ButtonOf(string text, Scene scene = null) => (Button)Label(text, scene)?.Parent;
 
-        internal void ClickButton(string text) => Click(ButtonOf(text).Position);
+        internal void ClickButton(string text) => Click(ButtonOf(text).GetRectangle().Center.ToVector2());
 
         /// <summary>Leaves every scene and loads the given one, as the game's own scene changes do.</summary>
         internal T Open<T>(T scene) where T : Scene

@@ -161,7 +161,7 @@ namespace SpaceStationTycoon
         {
             if (Input.GetKeyDown(Keys.Escape))
             {
-                PauseMenu.Instance?.Show();
+                Close?.Invoke();
                 Hide();
             }
             base.Update();

@@ -124,7 +124,7 @@ namespace SpaceStationTycoon
 					-(r.Parent.Size.Y + 4)
 				),
 				Pivot = new Vector2(0, 1),
-				Alignment = Alignment.TopLeft,
+				Alignment = Alignment.BottomLeft,
 				text = sb.ToString(),
 				color = Palette.Gray
 			};
