@@ -58,13 +58,13 @@ namespace SpaceStationTycoon.Tests
 
         internal void Run(float seconds, float step = 1 / 60f)
         {
-            for (float time = 0; time < seconds; time += step)
+            for (int frame = (int)Math.Round(seconds / step); frame > 0; frame--)
                 Frame(step);
         }
 
         internal bool RunUntil(Func<bool> condition, float seconds, float step = 1 / 60f)
         {
-            for (float time = 0; time < seconds && !condition(); time += step)
+            for (int frame = (int)Math.Round(seconds / step); frame > 0 && !condition(); frame--)
                 Frame(step);
             return condition();
         }
@@ -143,6 +143,23 @@ namespace SpaceStationTycoon.Tests
         internal Button ButtonOf(string text, Scene scene = null) => (Button)Label(text, scene)?.Parent;
 
         internal void ClickButton(string text) => Click(ButtonOf(text).GetRectangle().Center.ToVector2());
+
+        /// <summary>Enters build mode with the building's key, clicks the place and leaves build mode with a right click.</summary>
+        internal Building Build(Keys key, Vector2 worldPosition)
+        {
+            var count = GameManager.Instance.buildings.Count;
+            Press(key);
+            ClickWorld(worldPosition);
+            ClickWorld(worldPosition, 1);
+            return GameManager.Instance.buildings.Count > count ? GameManager.Instance.buildings.Last() : null;
+        }
+
+        /// <summary>Moves the asteroids within the radius far away, so that a test knows which asteroid is near.</summary>
+        internal void MoveAsteroidsAway(Vector2 center, float radius)
+        {
+            foreach (var asteroid in GameManager.Instance.asteroids.Where(a => Vector2.Distance(a.Position, center) < radius))
+                asteroid.Position = new Vector2(9000, 9000);
+        }
 
         /// <summary>Leaves every scene and loads the given one, as the game's own scene changes do.</summary>
         internal T Open<T>(T scene) where T : Scene

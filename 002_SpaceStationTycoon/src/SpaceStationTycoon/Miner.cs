@@ -54,7 +54,7 @@ namespace SpaceStationTycoon
         blinkTime -= Time.DeltaTime;
         lineToAsteroid.color = Palette.Blue;
       }
-      else
+      else if (IsConnectedToBase)
       {
         lineToAsteroid.color = Palette.DarkBlue;
       }
