@@ -177,13 +177,18 @@ namespace SpaceStationTycoon.Tests
         /// <summary>A new game, loaded through the loading screen as Retry and Replay load it.</summary>
         internal MainScene StartGame()
         {
-            var mainScene = new MainScene();
-            var loadingScreen = Open(new LoadingScreen(mainScene));
+            return FinishLoading(Open(new LoadingScreen(new MainScene())));
+        }
+
+        /// <summary>Waits for the loading screen's scene, presses a key and returns the new game.</summary>
+        internal MainScene FinishLoading(LoadingScreen loadingScreen)
+        {
             Assert.True(RunUntil(() => Label("Press any key to continue", loadingScreen) != null, 3, 0.1f));
             Press(Keys.Enter);
             Assert.True(RunUntil(() => !IsLoaded(loadingScreen), 2, 0.05f));
             Run(0.5f, 0.1f);
-            return mainScene;
+            MoveMouse(Screen.Center);
+            return (MainScene)SceneManager.ActiveScene;
         }
     }
 

@@ -255,11 +255,11 @@ namespace SpaceStationTycoon.Tests
             Assert.Equal(GameManager.GameState.Win, GameManager.Instance.state);
             Assert.NotNull(game.Label("(DONE) Transfer all required RESOURCES"));
             Assert.NotNull(game.Label("You successfully transferred all resources."));
-            var replayed = SceneManager.ActiveScene;
+            var won = SceneManager.ActiveScene;
             game.ClickButton("Replay");
             Assert.True(game.RunUntil(() => SceneManager.ActiveScene is LoadingScreen, 1));
+            Assert.NotSame(won, game.FinishLoading((LoadingScreen)SceneManager.ActiveScene));
 
-            game.StartGame();
             Player.Instance.TransferredResources = 150000;
             game.Frame();
             game.Frame();
