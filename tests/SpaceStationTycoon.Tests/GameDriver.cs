@@ -12,7 +12,8 @@ using Xunit;
 namespace SpaceStationTycoon.Tests
 {
     /// <summary>
-    ///     The one MainGame of the test run, started as Program.Main starts it (it needs a display: xvfb-run).
+    ///     The one MainGame of the test run, created as Program.Main creates it and started with RunOneFrame
+    ///     (it needs a display: xvfb-run).
     ///     Frames go through MainGame.Update with a test clock; keys go into the keyboard list of MonoGame's
     ///     SDL platform, the pointer is moved with Mouse.SetPosition and the buttons are pressed with xdotool.
     /// </summary>
