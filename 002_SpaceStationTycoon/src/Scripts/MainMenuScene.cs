@@ -2,12 +2,11 @@ using System;
 using System.Text;
 using GameCore;
 using GameCore.UI;
+using Random = GameCore.Random;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Media;
-
-using Random = GameCore.Random;
 
 namespace SpaceStationTycoon
 {
