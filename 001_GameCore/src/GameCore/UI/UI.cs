@@ -20,7 +20,7 @@ namespace GameCore.UI
         BottomCenter = Bottom,
         BottomRight = Right | Bottom,
         NorthWest = Left | Top,
-        East = Right
+        East = Left
     }
 
     public delegate void MouseEventHandler();
