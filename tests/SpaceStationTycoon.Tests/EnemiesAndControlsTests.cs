@@ -174,9 +174,12 @@ namespace SpaceStationTycoon.Tests
         {
             game.StartGame();
             game.ClickButton("Speed: x1");
+            var before = Time.TotalTime;
             game.Press(Keys.Escape);
             Assert.True(GameManager.Instance.paused);
             Assert.Equal(0, Time.TimeScale);
+            game.Run(0.5f);
+            Assert.InRange(Time.TotalTime, before, before + 0.1f);
             Assert.True(PauseMenu.Instance.ActiveInScene);
 
             game.ClickButton("Resume");

@@ -12,6 +12,7 @@ namespace GameCore
         private static int playingSources;
         private readonly SoundEffectInstance soundEffectInstance;
         private readonly float radius;
+        private bool isCounted;
 
         /// <summary>
         ///     Sets the volume of the audio source. Value in range 0 to 1.
@@ -51,6 +52,7 @@ namespace GameCore
             {
                 ApplyAttenuation();
                 playingSources++;
+                isCounted = true;
                 soundEffectInstance.Play();
             }
 
@@ -62,13 +64,17 @@ namespace GameCore
         {
             if (soundEffectInstance.State == SoundState.Stopped)
             {
-                playingSources--;
+                if (isCounted)
+                {
+                    playingSources--;
+                }
 
                 if (playingSources < 0)
                 {
                     playingSources = 0;
                 }
 
+                soundEffectInstance.Dispose();
                 Destroy();
             }
             else

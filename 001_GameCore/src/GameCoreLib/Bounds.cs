@@ -14,8 +14,8 @@ namespace GameCore
 
         public Bounds(Vector2 center, Vector2 size, Vector2? offset = null)
         {
-            rectangle = new Rectangle((int) (center.X - (size.X / 2) + offset?.X),
-                                      (int) (center.Y - (size.Y / 2) + offset?.Y), (int) size.X, (int) size.Y);
+            rectangle = new Rectangle((int) (center.X - (size.X / 2) + (offset?.X ?? 0)),
+                                      (int) (center.Y - (size.Y / 2) + (offset?.Y ?? 0)), (int) size.X, (int) size.Y);
         }
 
         public bool Contains(Vector2 p)

@@ -27,9 +27,8 @@ namespace GameCore
             {
                 var startPos = Camera.WorldToViewportPoint(start);
                 var endPos = Camera.WorldToViewportPoint(end);
-                return startPos.X >= 0 && startPos.X <= Screen.Width && startPos.Y >= 0 &&
-                       startPos.Y <= Screen.Height || endPos.X >= 0 && endPos.X <= Screen.Width && endPos.Y >= 0 &&
-                       endPos.Y <= Screen.Height;
+                return Mathf.Max(startPos.X, endPos.X) >= 0 && Mathf.Min(startPos.X, endPos.X) <= Screen.Width &&
+                       Mathf.Max(startPos.Y, endPos.Y) >= 0 && Mathf.Min(startPos.Y, endPos.Y) <= Screen.Height;
             }
         }
 

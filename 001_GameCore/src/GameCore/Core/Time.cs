@@ -32,7 +32,7 @@ namespace GameCore
             float deltaTime = (float)gameTime.ElapsedGameTime.TotalSeconds;
             float totalTime = (float)gameTime.TotalGameTime.TotalSeconds;
             DeltaTime = deltaTime * timeScale;
-            TotalTime = totalTime * timeScale;
+            TotalTime += DeltaTime;
             UnscaledDeltaTime = deltaTime;
             UnscaledTotalTime = totalTime;
         }

@@ -80,12 +80,12 @@ namespace GameCore
 
             if (previousValue == false && transform.ActiveInScene == true)
             {
-                GameObject_Enable(this, EventArgs.Empty);
+                transform.GameObject_Enable(transform, EventArgs.Empty);
                 transform.OnEnable();
             }
             else if (previousValue == true && transform.ActiveInScene == false)
             {
-                GameObject_Disable(this, EventArgs.Empty);
+                transform.GameObject_Disable(transform, EventArgs.Empty);
                 transform.OnDisable();
             }
 
@@ -117,7 +117,7 @@ namespace GameCore
                 }
                 else
                 {
-                    LocalPosition = value - Parent.Position;
+                    LocalPosition = Vector2.Transform(value, Matrix.Invert(Parent.LocalToWorld));
                 }
             }
         }
@@ -202,7 +202,7 @@ namespace GameCore
             }
             else
             {
-                LocalPosition = Position - Parent.Position;
+                LocalPosition = Vector2.Transform(Position, Matrix.Invert(Parent.LocalToWorld));
             }
         }
 

@@ -73,6 +73,9 @@ namespace GameCore.UI
 
         public override void Draw(SpriteBatch spriteBatch)
         {
+            if (texture == null)
+                return;
+
             var canvasPosition = GetRectanglePosition();
             var scale = Mathf.Min(Size.X / texture.Width, Size.Y / texture.Height);
             switch (type)
@@ -116,6 +119,7 @@ namespace GameCore.UI
                 case Type.Filled:
                     // Half Pixel Correct
                     var newFillWidth = (int)(fillAmount < 0.5f ? Mathf.Floor(texture.Width * fillAmount) : Mathf.Ceil(texture.Width * fillAmount));
+                    var newFillHeight = (int)(fillAmount < 0.5f ? Mathf.Floor(texture.Height * fillAmount) : Mathf.Ceil(texture.Height * fillAmount));
 
                     switch (fillDirection)
                     {
@@ -144,6 +148,38 @@ namespace GameCore.UI
                                      (int)(newFillWidth * scale),
                                      (int)(texture.Height * scale)),
                                  new Rectangle(texture.Width - newFillWidth, 0, newFillWidth, texture.Height),
+                                 color,
+                                 Rotation,
+                                 Vector2.Zero,
+                                 SpriteEffects.None,
+                                 0);
+                            break;
+
+                        case FillDirection.TopToBottom:
+                            spriteBatch.Draw(
+                                 texture,
+                                 new Rectangle(
+                                     (int)canvasPosition.X,
+                                     (int)canvasPosition.Y,
+                                     (int)(texture.Width * scale),
+                                     (int)(newFillHeight * scale)),
+                                 new Rectangle(0, 0, texture.Width, newFillHeight),
+                                 color,
+                                 Rotation,
+                                 Vector2.Zero,
+                                 SpriteEffects.None,
+                                 0);
+                            break;
+
+                        case FillDirection.BottomToTop:
+                            spriteBatch.Draw(
+                                 texture,
+                                 new Rectangle(
+                                     (int)canvasPosition.X,
+                                     (int)canvasPosition.Y + (int)(texture.Height * scale) - (int)(newFillHeight * scale),
+                                     (int)(texture.Width * scale),
+                                     (int)(newFillHeight * scale)),
+                                 new Rectangle(0, texture.Height - newFillHeight, texture.Width, newFillHeight),
                                  color,
                                  Rotation,
                                  Vector2.Zero,

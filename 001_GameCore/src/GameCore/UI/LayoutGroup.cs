@@ -56,7 +56,7 @@ namespace GameCore.UI
                     InferredSize = new Vector2(offset, Size.Y);
                     break;
                 case Orientation.Vertical:
-                    InferredSize = new Vector2(Size.X, -(offset + 2 * spacing));
+                    InferredSize = new Vector2(Size.X, yDir == 1 ? offset : -(offset + 2 * spacing));
                     break;
             }
 
