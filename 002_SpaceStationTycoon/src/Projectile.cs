@@ -70,7 +70,7 @@ internal class Projectile : StackedSprite
             }
         }
 
-        Rotation = MathHelper.WrapAngle(Mathf.Lerp(Rotation, direction.GetAngle(), Time.DeltaTime * 5f));
+        Rotation = MathHelper.WrapAngle(Mathf.Lerp(Rotation, Rotation + MathHelper.WrapAngle(direction.GetAngle() - Rotation), Time.DeltaTime * 5f));
 
         base.Update();
     }

@@ -51,7 +51,16 @@ namespace SpaceStationTycoon.Tests
         public void ANodeNextToTheMainStationCostsAndConnectsBothWays()
         {
             game.StartGame();
-            var node = game.Build(Keys.D1, new Vector2(100, 0));
+            game.ClickButton("Build");
+            var buyButtons = game.All<BuyButton>().Where(b => b.ActiveInScene).ToList();
+            var panel = buyButtons[0].Parent.Parent.GetRectangle();
+            Assert.Equal(3, buyButtons.Count);
+            Assert.All(buyButtons, b => Assert.True(panel.Contains(b.GetRectangle()), $"{b.GetRectangle()} outside {panel}"));
+
+            game.Click(buyButtons[0].GetRectangle().Center.ToVector2());
+            game.ClickWorld(new Vector2(100, 0));
+            game.ClickWorld(new Vector2(100, 0), 1);
+            var node = GameManager.Instance.buildings.Last();
 
             Assert.IsType<Node>(node);
             Assert.Equal(GameSettings.START_RESOURCES - 150, Player.Instance.Resources);
@@ -108,6 +117,9 @@ namespace SpaceStationTycoon.Tests
             Assert.Equal(4, node.ConnectedBuildingCount);
             Assert.False(node.connectedBuildings.ContainsKey(last));
             Assert.True(last.connectedBuildings.ContainsKey(east));
+
+            Assert.False(last.Connect(node));
+            Assert.False(last.connectedBuildings.ContainsKey(node));
         }
 
         [Fact]

@@ -117,6 +117,7 @@ namespace SpaceStationTycoon.Tests
             Assert.False(OptionsMenu.Instance.ActiveInScene);
             Assert.True(PauseMenu.Instance.ActiveInScene);
             Assert.True(GameManager.Instance.paused);
+            File.Delete(Settings.FILE_NAME);
         }
 
         [Fact]

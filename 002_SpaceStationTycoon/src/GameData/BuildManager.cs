@@ -178,9 +178,9 @@ namespace SpaceStationTycoon
                 }
                 else if (buildingInfo.type == BuildingType.MissileLauncher)
                 {
-                    // remove missile launchers from closest buildings,
+                    // remove missile launchers and miners from closest buildings,
                     // since they may not be connected
-                    closestBuildings.RemoveAll((b) => b.Item1.GetType() == typeof(MissileLauncher));
+                    closestBuildings.RemoveAll((b) => b.Item1.GetType() == typeof(MissileLauncher) || b.Item1 is Miner);
                     SetPreviewLinePositions(closestBuildings, worldPosition);
                 }
                 else
@@ -255,7 +255,7 @@ namespace SpaceStationTycoon
 
         T Build<T>(Vector2 position) where T : Building
         {
-            placeSound.Play(1f, 0f, 0f);
+            placeSound.Play(AudioManager.EffectVolume, 0f, 0f);
             ParticleSystemPresets.CreateSpawnRing(position);
 
             Player.Instance.Resources -= buildingInfo.cost;

@@ -92,10 +92,10 @@ namespace SpaceStationTycoon
             {
                 Parent = selectionPanelBuild,
                 spacing = 5f,
-                orientation = LayoutGroup.Orientation.Horizontal,
+                orientation = LayoutGroup.Orientation.Vertical,
                 alignment = Alignment.TopLeft,
                 Pivot = new Vector2(0, 1),
-                Size = new Vector2(586, 325),
+                Size = new Vector2(586, 298),
             };
 
             selectionPanelLayoutGroupBuild.layout = (r) =>

@@ -49,7 +49,8 @@ namespace SpaceStationTycoon
 
         public bool Connect(Building building)
         {
-            if (building != null && connectedBuildings.Count < MaxConnectionCount && !connectedBuildings.ContainsKey(building))
+            if (building != null && connectedBuildings.Count < MaxConnectionCount && !connectedBuildings.ContainsKey(building) &&
+                (building.connectedBuildings.ContainsKey(this) || building.ConnectedBuildingCount < building.MaxConnectionCount))
             {
                 if (!building.connectedBuildings.ContainsKey(this))
                 {

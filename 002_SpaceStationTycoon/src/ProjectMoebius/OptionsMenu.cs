@@ -161,8 +161,7 @@ namespace SpaceStationTycoon
         {
             if (Input.GetKeyDown(Keys.Escape))
             {
-                Close?.Invoke();
-                Hide();
+                BackButton_Click(this, null);
             }
             base.Update();
         }

@@ -30,6 +30,7 @@ namespace SpaceStationTycoon
             value ? GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Height : 720;
           graphics.ApplyChanges();
           graphics.ToggleFullScreen();
+          screenRenderTarget.Dispose();
           screenRenderTarget = new RenderTarget2D(GraphicsDevice, (int)(Screen.Width / Screen.Scale), (int)(Screen.Height / Screen.Scale));
           Camera.main.Viewport = GraphicsDevice.Viewport;
         }

@@ -109,6 +109,7 @@ namespace SpaceStationTycoon
       this.asteroid = asteroid;
       lineToAsteroid = new Line2D();
       Rotation = (asteroid.Position - Position).GetAngle();
+      lineToAsteroid.Destroy();
       lineToAsteroid = new Line2D()
       {
         start = Position,

@@ -89,7 +89,7 @@ namespace SpaceStationTycoon
 
                 direction.Normalize();
 
-                Rotation = MathHelper.WrapAngle(Mathf.Lerp(Rotation, direction.GetAngle(), Time.DeltaTime * 0.5f));
+                Rotation = MathHelper.WrapAngle(Mathf.Lerp(Rotation, Rotation + MathHelper.WrapAngle(direction.GetAngle() - Rotation), Time.DeltaTime * 0.5f));
 
                 if (distanceSquared > stopDistance)
                 {
