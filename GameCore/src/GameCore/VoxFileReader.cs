@@ -9,11 +9,11 @@ namespace GameCore
         protected override TiledTexture Read(ContentReader input, TiledTexture existingInstance)
         {
             Vector2 layerSize = input.ReadVector2();
-            int LayerCount = input.ReadInt32();
+            int layerCount = input.ReadInt32();
 
             Texture2D texture = input.ReadObject<Texture2D>();
 
-            return new TiledTexture(texture, layerSize, LayerCount);
+            return new TiledTexture(texture, layerSize, layerCount);
         }
     }
 }

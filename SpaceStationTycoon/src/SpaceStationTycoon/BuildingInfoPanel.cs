@@ -27,7 +27,7 @@ namespace SpaceStationTycoon
 
             nameLabel = new Text(Scene.Assets.GetAsset<SpriteFont>("MatchupPro"))
             {
-                Parent = backgroundImage, Pivot = Microsoft.Xna.Framework.Vector2.Zero, Alignment = Alignment.NorthWest,
+                Parent = backgroundImage, Pivot = Microsoft.Xna.Framework.Vector2.Zero, Alignment = Alignment.TopLeft,
                 layout = r => r.LocalPosition = new Microsoft.Xna.Framework.Vector2(4, -r.Parent.Size.Y),
                 text = building.Name,
                 color = Palette.Creme,
@@ -35,7 +35,7 @@ namespace SpaceStationTycoon
 
             healthLabel = new Text(Scene.Assets.GetAsset<SpriteFont>("MatchupPro"))
             {
-                Parent = backgroundImage, Pivot = Microsoft.Xna.Framework.Vector2.Zero, Alignment = Alignment.NorthWest,
+                Parent = backgroundImage, Pivot = Microsoft.Xna.Framework.Vector2.Zero, Alignment = Alignment.TopLeft,
                 layout = r => r.LocalPosition = new Microsoft.Xna.Framework.Vector2(4, -r.Parent.Size.Y + 12),
                 text = GetHealthText()
             };

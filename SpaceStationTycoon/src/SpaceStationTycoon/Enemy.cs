@@ -20,7 +20,7 @@ namespace SpaceStationTycoon
 
         float pauseTime;
 
-        readonly float stopDistance;
+        readonly float stopDistanceSquared;
 
         public Enemy(TiledTexture tiledTexture) : base(tiledTexture)
         {
@@ -47,7 +47,7 @@ namespace SpaceStationTycoon
 
             shootSound = Scene.Assets.GetAsset<SoundEffect>("shoot_01");
 
-            stopDistance = Mathf.Pow(Random.Range(180f, 220f), 2f);
+            stopDistanceSquared = Mathf.Pow(Random.Range(180f, 220f), 2f);
         }
 
         public override void Update()
@@ -75,9 +75,9 @@ namespace SpaceStationTycoon
             {
                 Vector2 direction = target.Position - Position;
                 float distanceSquared = direction.LengthSquared();
-                float stopDistanceSquared = Mathf.Pow(400f, 2);
+                float throttleRangeSquared = Mathf.Pow(400f, 2);
 
-                if (!pause && distanceSquared < (stopDistanceSquared + stopDistance))
+                if (!pause && distanceSquared < (throttleRangeSquared + stopDistanceSquared))
                 {
                     fire = true;
                 }
@@ -91,7 +91,7 @@ namespace SpaceStationTycoon
 
                 Rotation = MathHelper.WrapAngle(Mathf.Lerp(Rotation, Rotation + MathHelper.WrapAngle(direction.GetAngle() - Rotation), Time.DeltaTime * 0.5f));
 
-                if (distanceSquared > stopDistance)
+                if (distanceSquared > stopDistanceSquared)
                 {
                     engineParticles.emissionEnabled = true;
 

@@ -365,17 +365,17 @@ namespace SpaceStationTycoon
     {
       List<ITransform> GetTransformsNextToLineSegment(IEnumerable<ITransform> collection, Vector2 start, Vector2 end)
       {
-        List<ITransform> many = new List<ITransform>();
+        List<ITransform> transforms = new List<ITransform>();
         Vector2 segment = end - start;
         foreach (ITransform transform in collection)
         {
           if (Vector2.Dot(segment, transform.Position - start) >= 0 && Vector2.Dot(-segment, transform.Position - end) >= 0)
           {
-            many.Add(transform);
+            transforms.Add(transform);
           }
         }
 
-        return many;
+        return transforms;
       }
 
       ITransform current = stationA;
@@ -431,14 +431,14 @@ namespace SpaceStationTycoon
       enemies.Add(enemy);
     }
 
-    public Tuple<ITransform, float> GetClosestTransform(List<ITransform> collection, Vector2 position, ITransform exludedObject)
+    public Tuple<ITransform, float> GetClosestTransform(List<ITransform> collection, Vector2 position, ITransform excludedObject)
     {
       float distanceSq = float.MaxValue;
       ITransform closestTransform = null;
       for (int i = 0; i < collection.Count; i++)
       {
         float sqrDistance = Vector2.DistanceSquared(position, collection[i].Position);
-        if (sqrDistance <= distanceSq && !collection[i].Equals(exludedObject))
+        if (sqrDistance <= distanceSq && !collection[i].Equals(excludedObject))
         {
           distanceSq = sqrDistance;
           closestTransform = collection[i];

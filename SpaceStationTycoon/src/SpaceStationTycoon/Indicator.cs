@@ -65,10 +65,10 @@ namespace SpaceStationTycoon
             {
                 if (!blinkOffScreen) textureVisible = true;
 
-                var target = this.target.Position - Camera.ViewportToWorldPoint(targetPoint);
-                target.Normalize();
-                directionIcon.Position = Position + (target * DIRECTION_ICON_MARGIN);
-                directionIcon.Rotation = target.GetAngle();
+                var direction = target.Position - Camera.ViewportToWorldPoint(targetPoint);
+                direction.Normalize();
+                directionIcon.Position = Position + (direction * DIRECTION_ICON_MARGIN);
+                directionIcon.Rotation = direction.GetAngle();
             }
 
             base.Update();

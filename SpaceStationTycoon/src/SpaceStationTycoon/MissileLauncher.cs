@@ -59,9 +59,9 @@ namespace SpaceStationTycoon
       connectionIndicator.SetActive(!isConnected);
     }
 
-    private void FireMissile(Tuple<ITransform, float> closestEnemies)
+    private void FireMissile(Tuple<ITransform, float> closestEnemy)
     {
-      Projectile projectile = new Projectile(missileTexture, (Entity)closestEnemies.Item1, GameSettings.MISSILE_LAUNCHER_DAMAGE)
+      Projectile projectile = new Projectile(missileTexture, (Entity)closestEnemy.Item1, GameSettings.MISSILE_LAUNCHER_DAMAGE)
       {
         Position = Position,
         speed = 300

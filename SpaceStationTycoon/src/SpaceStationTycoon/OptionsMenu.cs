@@ -40,7 +40,7 @@ namespace SpaceStationTycoon
                 layout = r => r.LocalPosition = new Vector2(-50, -135), Pivot = new Vector2(0, 0.5f), Value = AudioManager.MasterVolume };
             
             new Text(Scene.Assets.GetAsset<SpriteFont>("MatchupPro")) { Parent = backgroundImage,
-                layout = r => r.LocalPosition = new Vector2(-200, -135), Alignment = Alignment.East, text = "Master Volume:", color = Palette.Creme };
+                layout = r => r.LocalPosition = new Vector2(-200, -135), Alignment = Alignment.CenterLeft, text = "Master Volume:", color = Palette.Creme };
             masterVolumeSlider.ValueChanged += MasterVolumeSlider_ValueChanged;
 
             effectsVolumeSlider = new Slider(Scene.Assets.GetAsset<SlicedTexture>("panelSliced"),
@@ -49,7 +49,7 @@ namespace SpaceStationTycoon
                 layout = r => r.LocalPosition = new Vector2(-50, -100), Pivot = new Vector2(0, 0.5f), Value = AudioManager.EffectVolume };
             
             new Text(Scene.Assets.GetAsset<SpriteFont>("MatchupPro")) { Parent = backgroundImage,
-                layout = r => r.LocalPosition = new Vector2(-200, -100), Alignment = Alignment.East, text = "Sound Effects Volume:", color = Palette.Creme };
+                layout = r => r.LocalPosition = new Vector2(-200, -100), Alignment = Alignment.CenterLeft, text = "Sound Effects Volume:", color = Palette.Creme };
             effectsVolumeSlider.ValueChanged += EffectsVolumeSlider_ValueChanged;
 
             musicVolumeSlider = new Slider(Scene.Assets.GetAsset<SlicedTexture>("panelSliced"),
@@ -58,14 +58,14 @@ namespace SpaceStationTycoon
                 layout = r => r.LocalPosition = new Vector2(-50, -65), Pivot = new Vector2(0, 0.5f), Value = AudioManager.MusicVolume };
             
             new Text(Scene.Assets.GetAsset<SpriteFont>("MatchupPro")) { Parent = backgroundImage,
-                layout = r => r.LocalPosition = new Vector2(-200, -65), Alignment = Alignment.East, text = "Music Volume:", color = Palette.Creme };
+                layout = r => r.LocalPosition = new Vector2(-200, -65), Alignment = Alignment.CenterLeft, text = "Music Volume:", color = Palette.Creme };
             musicVolumeSlider.ValueChanged += MusicVolumeSlider_ValueChanged;
 
             edgeScreenToggle = new ToggleButton(Scene.Assets.GetAsset<SlicedTexture>("panelSliced"), Scene.Assets.GetAsset<Texture2D>("checkmarkIcon"))
             { Parent = backgroundImage, layout = r => r.LocalPosition = new Vector2(200, -35) }; 
             
             new Text(Scene.Assets.GetAsset<SpriteFont>("MatchupPro")) { Parent = backgroundImage,
-                layout = r => r.LocalPosition = new Vector2(-200, -35), Alignment = Alignment.East, text = "Enable Screen Edge Movement:", color = Palette.Creme };
+                layout = r => r.LocalPosition = new Vector2(-200, -35), Alignment = Alignment.CenterLeft, text = "Enable Screen Edge Movement:", color = Palette.Creme };
             edgeScreenToggle.Click += EdgeScreenToggle_Click;
             
             cameraSpeedSlider = new Slider(Scene.Assets.GetAsset<SlicedTexture>("panelSliced"),
@@ -74,14 +74,14 @@ namespace SpaceStationTycoon
                 layout = r => r.LocalPosition = new Vector2(-50, -5), Pivot = new Vector2(0, 0.5f), Value = 0.5f };
             
             new Text(Scene.Assets.GetAsset<SpriteFont>("MatchupPro")) { Parent = backgroundImage,
-                layout = r => r.LocalPosition = new Vector2(-200, -5), Alignment = Alignment.East, text = "Camera Speed:", color = Palette.Creme };
+                layout = r => r.LocalPosition = new Vector2(-200, -5), Alignment = Alignment.CenterLeft, text = "Camera Speed:", color = Palette.Creme };
             cameraSpeedSlider.ValueChanged += CameraSpeedSlider_ValueChanged;
             
             fullScreenToggle = new ToggleButton(Scene.Assets.GetAsset<SlicedTexture>("panelSliced"), Scene.Assets.GetAsset<Texture2D>("checkmarkIcon"))
                 { Parent = backgroundImage, layout = r => r.LocalPosition = new Vector2(200, 35), }; 
             
             new Text(Scene.Assets.GetAsset<SpriteFont>("MatchupPro")) { Parent = backgroundImage,
-                layout = r => r.LocalPosition = new Vector2(-200, 35), Alignment = Alignment.East, text = "Enable Fullscreen:", color = Palette.Creme };
+                layout = r => r.LocalPosition = new Vector2(-200, 35), Alignment = Alignment.CenterLeft, text = "Enable Fullscreen:", color = Palette.Creme };
             fullScreenToggle.Click += FullScreenToggle_Click;
             
             backButton = new Button(Scene.Assets.GetAsset<SlicedTexture>("panelSliced")) { Parent = backgroundImage,

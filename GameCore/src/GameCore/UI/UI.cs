@@ -18,9 +18,7 @@ namespace GameCore.UI
         CenterLeft = Left,
         BottomLeft = Left | Bottom,
         BottomCenter = Bottom,
-        BottomRight = Right | Bottom,
-        NorthWest = Left | Top,
-        East = Left
+        BottomRight = Right | Bottom
     }
 
     public delegate void MouseEventHandler();
