@@ -62,7 +62,7 @@ namespace GameCore
             }
             foreach (Scene item in loaded)
             {
-                ((IUpdateable)item).Update();
+                item.Update();
             }
             for (int i = removedScenes.Count - 1; i >= 0; i--)
             {

@@ -33,7 +33,7 @@ namespace SpaceStationTycoon
             var node = Scene.Assets.GetAsset<TiledTexture>("node_01");
             var weaponBase = Scene.Assets.GetAsset<TiledTexture>("weapon_base_01");
 
-            var buildMenu = new LayoutGroup
+            buildMenu = new LayoutGroup
             {
                 Parent = this,
                 spacing = 5f,
@@ -46,8 +46,6 @@ namespace SpaceStationTycoon
             {
                 r.Position = new Vector2(8, Screen.Height - 8);
             };
-
-            this.buildMenu = buildMenu;
 
             // build menu
             buildButton = new BuildMenuButton(panelSliced,
@@ -73,7 +71,7 @@ namespace SpaceStationTycoon
             buildButton.Click += BuildButton_Click;
             destroyButton.Click += DestroyButton_Click;
 
-            var selectionPanelBuild = new Image(panelSliced)
+            selectionPanelBuild = new Image(panelSliced)
             {
                 Parent = canvas,
                 Pivot = new Vector2(0, 1),
@@ -83,12 +81,10 @@ namespace SpaceStationTycoon
             {
                 r.Position = (buildButton.Position) + new Vector2(
                     (-buildButton.Size.X / 2), (-buildButton.Size.Y / 2) - 5);
-                r.Size = new Vector2(596, this.selectionPanelLayoutGroupBuild.InferredSize.Y + 10);
+                r.Size = new Vector2(596, selectionPanelLayoutGroupBuild.InferredSize.Y + 10);
             };
 
-            this.selectionPanelBuild = selectionPanelBuild;
-
-            var selectionPanelLayoutGroupBuild = new LayoutGroup
+            selectionPanelLayoutGroupBuild = new LayoutGroup
             {
                 Parent = selectionPanelBuild,
                 spacing = 5f,
@@ -102,8 +98,6 @@ namespace SpaceStationTycoon
             {
                 r.LocalPosition = new Vector2(5, -5);
             };
-
-            this.selectionPanelLayoutGroupBuild = selectionPanelLayoutGroupBuild;
 
             buyButtonNode = new BuyButton(panelSliced, matchupProFont, efforts, GameManager.Instance.buildingInfo[BuildingType.Node], "(1)", 2f)
             {

@@ -216,7 +216,7 @@ namespace SpaceStationTycoon
 
           QuestPanel.Instance.CompleteQuest("resources");
 
-          DialogWindow dialog = new DialogWindow(
+          new DialogWindow(
             Scene.Assets.GetAsset<SlicedTexture>("panelSliced"),
             Scene.Assets.GetAsset<SpriteFont>("MatchupPro"),
             "You successfully transferred all resources.",

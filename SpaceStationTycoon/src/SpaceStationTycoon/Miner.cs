@@ -76,7 +76,7 @@ namespace SpaceStationTycoon
         {
           Color = Palette.GrayedOut;
           lineToAsteroid.Destroy();
-          ParticleText text = new ParticleText(Scene.Assets.GetAsset<SpriteFont>("Efforts"), asteroid.Position)
+          new ParticleText(Scene.Assets.GetAsset<SpriteFont>("Efforts"), asteroid.Position)
           {
             Position = Camera.WorldToViewportPoint(asteroid.Position),
             text = "Asteroid depleted!",
@@ -91,7 +91,7 @@ namespace SpaceStationTycoon
         float remainder = asteroid.RemoveResources(amount);
         Player.Instance.Resources += remainder;
 
-        ParticleText text2 = new ParticleText(Scene.Assets.GetAsset<SpriteFont>("Efforts"), Position)
+        new ParticleText(Scene.Assets.GetAsset<SpriteFont>("Efforts"), Position)
         {
           Position = Camera.WorldToViewportPoint(Position),
           text = $"+{remainder}",

@@ -8,7 +8,7 @@ namespace SpaceStationTycoon
         readonly Text connectionText;
         public StationInfoPanel(Building building) : base(building)
         {
-            var connectionText = new Text(Scene.Assets.GetAsset<Microsoft.Xna.Framework.Graphics.SpriteFont>("MatchupPro"))
+            connectionText = new Text(Scene.Assets.GetAsset<Microsoft.Xna.Framework.Graphics.SpriteFont>("MatchupPro"))
             {
                 Parent = backgroundImage,
                 Pivot = Vector2.Zero,
@@ -17,8 +17,6 @@ namespace SpaceStationTycoon
 
             connectionText.layout = (r) => r.LocalPosition = new Vector2(4, -r.Parent.Size.Y + 36);
             connectionText.text = "If both stations are\nconnected, resources\nare transferred to the\nsecond station.";
-
-            this.connectionText = connectionText;
 
             backgroundImage.Size += new Vector2(0, 68);
         }
@@ -29,7 +27,7 @@ namespace SpaceStationTycoon
         readonly Text connectionText;
         public NodeInfoPanel(Building building) : base(building)
         {
-            var connectionText = new Text(Scene.Assets.GetAsset<Microsoft.Xna.Framework.Graphics.SpriteFont>("MatchupPro"))
+            connectionText = new Text(Scene.Assets.GetAsset<Microsoft.Xna.Framework.Graphics.SpriteFont>("MatchupPro"))
             {
                 Parent = backgroundImage,
                 Pivot = Vector2.Zero,
@@ -38,8 +36,6 @@ namespace SpaceStationTycoon
 
             connectionText.layout = (r) => r.LocalPosition = new Vector2(4, -r.Parent.Size.Y + 36);
             connectionText.text = ConnectionText;
-
-            this.connectionText = connectionText;
 
             backgroundImage.Size += new Vector2(0, 24);
         }
