@@ -80,7 +80,7 @@ namespace GameCore
             foreach (Scene item in loaded)
             {
                 spriteBatch.Begin(SpriteSortMode.FrontToBack, null, SamplerState.PointWrap, null, null, null, Camera.main.WorldToScreenMatrix);
-                item.Draw(spriteBatch, 0);
+                item.Draw(spriteBatch, (int)Scene.Layer.Default);
                 spriteBatch.End();
 
                 spriteBatch.Begin(SpriteSortMode.FrontToBack, null, SamplerState.PointWrap, null, null, null, Camera.main.WorldToScreenMatrix);
@@ -90,15 +90,15 @@ namespace GameCore
                 if (drawUI)
                 {
                     spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, SamplerState.PointClamp);
-                    item.Draw(spriteBatch, 5);
+                    item.Draw(spriteBatch, (int)Scene.Layer.SubUI);
                     spriteBatch.End();
 
                     spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, SamplerState.PointClamp);
-                    item.Draw(spriteBatch, 6);
+                    item.Draw(spriteBatch, (int)Scene.Layer.UI);
                     spriteBatch.End();
 
                     spriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.NonPremultiplied, SamplerState.PointClamp);
-                    item.Draw(spriteBatch, 7);
+                    item.Draw(spriteBatch, (int)Scene.Layer.Overlay);
                     spriteBatch.End();
                 }
 

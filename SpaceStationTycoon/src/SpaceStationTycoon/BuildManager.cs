@@ -160,7 +160,7 @@ namespace SpaceStationTycoon
                 var valid = true;
                 if (closestBuildings.Count > 0)
                 {
-                    valid = closestBuildings[0] == null || closestBuildings[0].Item2 > Mathf.Pow(40, 2);
+                    valid = closestBuildings[0] == null || closestBuildings[0].Item2 > Mathf.Pow(GameSettings.MIN_SPACING, 2);
                 }
 
                 var enoughResources = Player.Instance.Resources >= buildingInfo.cost;
@@ -170,7 +170,7 @@ namespace SpaceStationTycoon
 
                     closestAsteroids = GameManager.Instance.GetClosestTransforms<ITransform>(GameManager.Instance.asteroids, worldPosition, 1);
 
-                    valid = valid && closestAsteroids[0].Item2 <= Mathf.Pow(100, 2);
+                    valid = valid && closestAsteroids[0].Item2 <= Mathf.Pow(GameSettings.MAX_ASTEROID_DISTANCE, 2);
                     previewModel.Rotation = (closestAsteroids[0].Item1.Position - worldPosition).GetAngle();
 
 
@@ -265,7 +265,7 @@ namespace SpaceStationTycoon
             {
                 case BuildingType.Miner:
                     var miner = new Miner(buildingInfo) { Position = position };
-                    if (closestAsteroids[0].Item2 <= Mathf.Pow(100, 2))
+                    if (closestAsteroids[0].Item2 <= Mathf.Pow(GameSettings.MAX_ASTEROID_DISTANCE, 2))
                     {
                         miner.ConnectToAsteroid((Asteroid)closestAsteroids[0].Item1);
                     }
@@ -276,7 +276,7 @@ namespace SpaceStationTycoon
                         if (closestBuildings[i]?.Item1 is Miner) continue;
                         if (closestBuildings[i]?.Item1 is MissileLauncher) continue;
 
-                        if (closestBuildings[i].Item2 <= Mathf.Pow(150, 2))
+                        if (closestBuildings[i].Item2 <= Mathf.Pow(GameSettings.MAX_BUILDING_DISTANCE, 2))
                         {
                             miner.Connect(closestBuildings[i].Item1);
                         }
@@ -292,7 +292,7 @@ namespace SpaceStationTycoon
                         if (closestBuildings[i]?.Item1 is Miner) continue;
                         if (closestBuildings[i]?.Item1 is MissileLauncher) continue;
 
-                        if (closestBuildings[i].Item2 <= Mathf.Pow(150, 2))
+                        if (closestBuildings[i].Item2 <= Mathf.Pow(GameSettings.MAX_BUILDING_DISTANCE, 2))
                         {
                             missileLauncher.Connect(closestBuildings[i].Item1);
                         }
@@ -305,7 +305,7 @@ namespace SpaceStationTycoon
 
                     for (int i = 0; i < closestBuildings.Count; i++)
                     {
-                        if (closestBuildings[i].Item2 <= Mathf.Pow(150, 2))
+                        if (closestBuildings[i].Item2 <= Mathf.Pow(GameSettings.MAX_BUILDING_DISTANCE, 2))
                         {
                             node.Connect(closestBuildings[i].Item1);
                         }
@@ -327,7 +327,7 @@ namespace SpaceStationTycoon
         private void SetPreviewLinePositions<T>(List<Tuple<T, float>> collection, Vector2 position) where T : ITransform
         {
             // if there are any buildings in range display a line to them
-            var range = buildingInfo.type == BuildingType.Miner ? 100 : 150;
+            var range = buildingInfo.type == BuildingType.Miner ? GameSettings.MAX_ASTEROID_DISTANCE : GameSettings.MAX_BUILDING_DISTANCE;
 
             // remove buildings that are already fully connected
             closestBuildings.RemoveAll(b => b.Item1.ConnectedBuildingCount >= b.Item1.MaxConnectionCount);

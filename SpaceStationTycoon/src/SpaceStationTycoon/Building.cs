@@ -93,7 +93,7 @@ namespace SpaceStationTycoon
 
             if (IsConnectedToBase)
             {
-                Health += 0.5f * Time.DeltaTime;
+                Health += GameSettings.BUILDING_HEAL_AMOUNT * Time.DeltaTime;
             }
 
             foreach (KeyValuePair<Building, Line2D> pair in connectedBuildings)

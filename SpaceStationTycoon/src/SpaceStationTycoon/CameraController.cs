@@ -88,7 +88,7 @@ namespace SpaceStationTycoon
             }
             else if (Input.MouseWheel < 0)
             {
-                camera.Zoom = Mathf.Clamp(camera.Zoom - SCROLL_SPEED, MIN_ZOOM, 1.5f);
+                camera.Zoom = Mathf.Clamp(camera.Zoom - SCROLL_SPEED, MIN_ZOOM, Camera.MAX_ZOOM);
             }
 
             base.Update();

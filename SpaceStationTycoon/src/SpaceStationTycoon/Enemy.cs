@@ -47,7 +47,7 @@ namespace SpaceStationTycoon
 
             shootSound = Scene.Assets.GetAsset<SoundEffect>("shoot_01");
 
-            stopDistanceSquared = Mathf.Pow(Random.Range(180f, 220f), 2f);
+            stopDistanceSquared = Mathf.Pow(Random.Range(GameSettings.STOP_DISTANCE_MIN, GameSettings.STOP_DISTANCE_MAX), 2f);
         }
 
         public override void Update()
@@ -57,7 +57,7 @@ namespace SpaceStationTycoon
                 if(fire)
                 {
                     pause = true;
-                    pauseTime = 3f;
+                    pauseTime = GameSettings.PAUSE_DURATION;
                 }
 
                 fire = false;
@@ -75,7 +75,7 @@ namespace SpaceStationTycoon
             {
                 Vector2 direction = target.Position - Position;
                 float distanceSquared = direction.LengthSquared();
-                float throttleRangeSquared = Mathf.Pow(400f, 2);
+                float throttleRangeSquared = Mathf.Pow(GameSettings.THROTTLE_RANGE, 2);
 
                 if (!pause && distanceSquared < (throttleRangeSquared + stopDistanceSquared))
                 {
@@ -111,7 +111,7 @@ namespace SpaceStationTycoon
                 {
                     fireTime = Random.Range(2f / 3f, 4f / 3f);
 
-                    new Projectile(projectileTexture, target, 4)
+                    new Projectile(projectileTexture, target, GameSettings.ENEMY_DAMAGE)
                         {
                             Position = Position
                         };

@@ -33,7 +33,7 @@ namespace SpaceStationTycoon
             Destroy(0f);
         }
 
-        public float MaxHealth { get; set; } = 100f;
+        public float MaxHealth { get; set; } = GameSettings.ENTITY_MAX_HEALTH;
 
         public Entity(TiledTexture tiledTexture) : base(tiledTexture)
         {

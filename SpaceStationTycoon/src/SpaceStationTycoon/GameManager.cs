@@ -77,7 +77,7 @@ namespace SpaceStationTycoon
         new BuildingInfo(
           "Miner",
           "Mines resources near asteroids.",
-          1000,
+          GameSettings.MINER_COST,
           Scene.Assets.GetAsset<TiledTexture>("miner_01"),
           BuildingType.Miner, 1));
 
@@ -85,7 +85,7 @@ namespace SpaceStationTycoon
         new BuildingInfo(
           "Node",
           "Used to connect buildings and stations.",
-          150,
+          GameSettings.NODE_COST,
           Scene.Assets.GetAsset<TiledTexture>("node_01"),
           BuildingType.Node, 4));
 
@@ -93,7 +93,7 @@ namespace SpaceStationTycoon
         new BuildingInfo(
           "Missile Launcher",
           "Fires missiles at enemies in range.",
-          2000,
+          GameSettings.MISSILE_LAUNCHER_COST,
           Scene.Assets.GetAsset<TiledTexture>("weapon_base_01"),
           BuildingType.MissileLauncher, 1));
 
@@ -101,10 +101,10 @@ namespace SpaceStationTycoon
         new BuildingInfo(
           "Station",
           "",
-          9999999,
+          GameSettings.STATION_COST,
           Scene.Assets.GetAsset<TiledTexture>("station_01"),
           BuildingType.Station, 10));
-      SpawnTime = 60;
+      SpawnTime = GameSettings.INITIAL_SPAWN_DELAY;
 
       currentFocus = stationB;
 
@@ -149,7 +149,7 @@ namespace SpaceStationTycoon
                                {
                                  Scene.Assets.GetAsset<SoundEffect>("click_01").Play(0.8f * AudioManager.EffectVolume, 0, 0);
                                  retryButton.Interactable = false;
-                                 ScreenFade fade = new ScreenFade(0.35f);
+                                 ScreenFade fade = new ScreenFade(GameSettings.SCREEN_FADE_DURATION);
                                  fade.FadeInDone += ReloadMainScene;
                                  fade.FadeIn();
                                };
@@ -192,7 +192,7 @@ namespace SpaceStationTycoon
         }
 
         enemySpawnDelay++;
-        enemySpawnCount += 2;
+        enemySpawnCount += GameSettings.ENEMY_SPAWN_COUNT_INCREMENT;
         SpawnTime = enemySpawnDelay;
       }
 
@@ -202,13 +202,13 @@ namespace SpaceStationTycoon
         FocusCamera(stationA.Position);
       }
 
-      if (stationB.IsConnectedToBase && Player.Instance.Resources >= 175 && Player.Instance.Resources >= 5000)
+      if (stationB.IsConnectedToBase && Player.Instance.Resources >= GameSettings.TRANSFER_AMOUNT && Player.Instance.Resources >= GameSettings.TRANSFER_MINIMUM)
       {
-        Player.Instance.Resources -= 175 * Time.DeltaTime;
-        Player.Instance.TransferredResources += 175 * Time.DeltaTime;
+        Player.Instance.Resources -= GameSettings.TRANSFER_AMOUNT * Time.DeltaTime;
+        Player.Instance.TransferredResources += GameSettings.TRANSFER_AMOUNT * Time.DeltaTime;
       }
 
-      if (Player.Instance.TransferredResources >= 150000)
+      if (Player.Instance.TransferredResources >= GameSettings.TRANSFER_LIMIT)
       {
         if (state == GameState.Play)
         {
@@ -230,7 +230,7 @@ namespace SpaceStationTycoon
                             {
                               Scene.Assets.GetAsset<SoundEffect>("click_01").Play(0.8f * AudioManager.EffectVolume, 0, 0);
 
-                              ScreenFade fade = new ScreenFade(0.35f);
+                              ScreenFade fade = new ScreenFade(GameSettings.SCREEN_FADE_DURATION);
                               fade.FadeInDone += LoadMainMenu;
 
                               okButton.Interactable = false;
@@ -243,7 +243,7 @@ namespace SpaceStationTycoon
                                 {
                                   Scene.Assets.GetAsset<SoundEffect>("click_01").Play(0.8f * AudioManager.EffectVolume, 0, 0);
 
-                                  ScreenFade fade = new ScreenFade(0.35f);
+                                  ScreenFade fade = new ScreenFade(GameSettings.SCREEN_FADE_DURATION);
                                   fade.FadeInDone += ReloadMainScene;
                                   okButton.Interactable = false;
                                   cancelButton.Interactable = false;
@@ -315,7 +315,7 @@ namespace SpaceStationTycoon
     {
       SceneManager.UnloadScene(SceneManager.ActiveScene);
       SceneManager.LoadScene(new MainMenuScene());
-      new ScreenFade(0.35f).FadeOut();
+      new ScreenFade(GameSettings.SCREEN_FADE_DURATION).FadeOut();
     }
 
     public void GenerateAsteroids(int count)
@@ -329,17 +329,17 @@ namespace SpaceStationTycoon
         if (Random.Range(0, 2) == 0)
         {
           texture = asteroid;
-          resources = 15000;
+          resources = GameSettings.MIN_ASTEROID_RESOURCES;
         }
         else
         {
           texture = asteroid2;
-          resources = 25000;
+          resources = GameSettings.MAX_ASTEROID_RESOURCES;
         }
 
         Asteroid a = new Asteroid(texture, resources)
         {
-          Position = Random.InsideUnitCircle * 8000,
+          Position = Random.InsideUnitCircle * GameSettings.ASTEROID_SPAWN_RADIUS,
           Rotation = Random.Range(0, MathHelper.TwoPi)
         };
         asteroids.Add(a);
@@ -351,7 +351,7 @@ namespace SpaceStationTycoon
       stationA = new Station(buildingInfo[BuildingType.Station], true);
       stationB = new Station(buildingInfo[BuildingType.Station])
       {
-        Position = Random.OnUnitCircle * 2000,
+        Position = Random.OnUnitCircle * GameSettings.STATION_SPAWN_DISTANCE,
       };
       stationB.TiledTexture = Scene.Assets.GetAsset<TiledTexture>("station_02");
       stationEffects.Add(ParticleSystemPresets.CreateSparkEffect(stationB.Position));
@@ -411,7 +411,7 @@ namespace SpaceStationTycoon
       {
         portals.Add(new EnemyPortal()
         {
-          Position = Random.OnUnitCircle * 5000f
+          Position = Random.OnUnitCircle * GameSettings.PORTAL_SPAWN_DISTANCE
         });
       }
     }

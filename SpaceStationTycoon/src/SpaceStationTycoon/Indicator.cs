@@ -29,8 +29,8 @@ namespace SpaceStationTycoon
 
         public Indicator(Texture2D texture, Transform target, Vector2? offset = null) : base(texture)
         {
-            layer = 5;
-            directionIcon = new Image(Scene.Assets.GetAsset<Texture2D>("directionIcon")) { Layer = 5 };
+            layer = (int)Scene.Layer.SubUI;
+            directionIcon = new Image(Scene.Assets.GetAsset<Texture2D>("directionIcon")) { Layer = (int)Scene.Layer.SubUI };
             this.target = target;
             this.offset = offset ?? Vector2.Zero;
 

@@ -74,10 +74,10 @@ internal class LoadingScreen : Scene
         tipText.color = Palette.Gray;
         tipText.FontSize = 2;
 
-        ScreenFade introScreenFade = new ScreenFade(0.35f);
+        ScreenFade introScreenFade = new ScreenFade(GameSettings.SCREEN_FADE_DURATION);
         introScreenFade.FadeOut(true);
 
-        screenFade = new ScreenFade(0.35f);
+        screenFade = new ScreenFade(GameSettings.SCREEN_FADE_DURATION);
         screenFade.FadeInDone += ScreenFade_FadeInDone;
     }
 
@@ -86,7 +86,7 @@ internal class LoadingScreen : Scene
         SceneManager.UnloadScene(this);
         sceneToLoad.allowSceneLoad = true;
 
-        ScreenFade fadeOut = new ScreenFade(0.35f);
+        ScreenFade fadeOut = new ScreenFade(GameSettings.SCREEN_FADE_DURATION);
         fadeOut.FadeOut(true);
     }
 

@@ -25,9 +25,9 @@ namespace SpaceStationTycoon
         if (graphics.IsFullScreen != value)
         {
           graphics.PreferredBackBufferWidth =
-            value ? GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Width : 1280;
+            value ? GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Width : Screen.StandardWidth;
           graphics.PreferredBackBufferHeight =
-            value ? GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Height : 720;
+            value ? GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Height : Screen.StandardHeight;
           graphics.ApplyChanges();
           graphics.ToggleFullScreen();
           screenRenderTarget.Dispose();
@@ -68,8 +68,8 @@ namespace SpaceStationTycoon
       }
       else
       {
-        graphics.PreferredBackBufferWidth = 1280;
-        graphics.PreferredBackBufferHeight = 720;
+        graphics.PreferredBackBufferWidth = Screen.StandardWidth;
+        graphics.PreferredBackBufferHeight = Screen.StandardHeight;
         graphics.ApplyChanges();
       }
 

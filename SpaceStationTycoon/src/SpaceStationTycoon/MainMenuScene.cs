@@ -215,7 +215,7 @@ namespace SpaceStationTycoon
 		{
 			Assets.GetAsset<SoundEffect>("click_01").Play(0.8f * AudioManager.EffectVolume, 0, 0);
 
-			ScreenFade f = new ScreenFade(0.35f);
+			ScreenFade f = new ScreenFade(GameSettings.SCREEN_FADE_DURATION);
 			startButton.Interactable = false;
 			f.FadeInDone += () =>
 			{

@@ -19,10 +19,10 @@ namespace SpaceStationTycoon
     {
       connectionIndicator = CreateConnectionIndicator();
 
-      MaxHealth = 250;
+      MaxHealth = GameSettings.MINER_MAX_HEALTH;
       Health = MaxHealth;
 
-      mineTime = 1;
+      mineTime = GameSettings.MINE_DELAY;
     }
 
     public override void Update()
@@ -38,14 +38,14 @@ namespace SpaceStationTycoon
 
       if (mineTime <= 0)
       {
-        MineResources(100);
+        MineResources(GameSettings.MINE_AMOUNT);
         if (asteroid.Resources <= 0)
         {
           mineTime = 3;
         }
         else
         {
-          mineTime = 1;
+          mineTime = GameSettings.MINE_DELAY;
         }
       }
 

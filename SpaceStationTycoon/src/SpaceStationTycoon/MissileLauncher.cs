@@ -19,10 +19,10 @@ namespace SpaceStationTycoon
     {
       connectionIndicator = CreateConnectionIndicator();
 
-      MaxHealth = 250;
+      MaxHealth = GameSettings.MISSILE_LAUNCHER_MAX_HEALTH;
       Health = MaxHealth;
       missileTexture = Scene.Assets.GetAsset<TiledTexture>("missile");
-      fireTime = 2.25f;
+      fireTime = GameSettings.MISSILE_LAUNCHER_FIRE_DELAY;
     }
 
     public override void Update()
@@ -38,7 +38,7 @@ namespace SpaceStationTycoon
         List<ITransform> inRange = new List<ITransform>();
         foreach (Tuple<ITransform, float> tuple in closestEnemies)
         {
-          if (tuple.Item2 <= Mathf.Pow(650, 2))
+          if (tuple.Item2 <= Mathf.Pow(GameSettings.MISSILE_LAUNCHER_FIRE_RANGE, 2))
             inRange.Add(tuple.Item1);
         }
 
@@ -47,7 +47,7 @@ namespace SpaceStationTycoon
           FireMissile(closestEnemies[Random.Range(0, inRange.Count)]);
         }
 
-        fireTime = 2.25f;
+        fireTime = GameSettings.MISSILE_LAUNCHER_FIRE_DELAY;
       }
 
       Rotation += Time.DeltaTime * 0.5f;

@@ -20,7 +20,7 @@ internal class ParticleText : UI.Text
 
     public ParticleText(SpriteFont font, Vector2 target) : base(font)
     {
-        this.layer = 5;
+        this.layer = (int)Scene.Layer.SubUI;
         this.target = target;
     }
 
@@ -42,7 +42,7 @@ internal class ParticleText : UI.Text
     {
         Position = Camera.WorldToViewportPoint(target) +
                    (targetOffset - Vector2.UnitY * time * moveSpeed) * Mathf.Clamp01(Camera.main.Zoom);
-        FontSize = Mathf.Map(Camera.main.Zoom, 0.1f, 1.5f, 0, 2);
+        FontSize = Mathf.Map(Camera.main.Zoom, Camera.MIN_ZOOM, Camera.MAX_ZOOM, 0, 2);
         color = Color.Lerp(startColor, endColor, time);
         time += Time.DeltaTime;
         base.Update();

@@ -110,13 +110,13 @@ internal class PauseMenu : UI.RectTransform
                               okButton.Interactable = false;
                               cancelButton.Interactable = false;
 
-                              ScreenFade screenFade = new ScreenFade(0.35f);
+                              ScreenFade screenFade = new ScreenFade(GameSettings.SCREEN_FADE_DURATION);
                               screenFade.FadeInDone += () =>
                                                        {
                                                            SceneManager.UnloadScene(SceneManager.ActiveScene);
                                                            SceneManager.LoadScene(new MainMenuScene());
 
-                                                           ScreenFade fadeOut = new ScreenFade(0.35f);
+                                                           ScreenFade fadeOut = new ScreenFade(GameSettings.SCREEN_FADE_DURATION);
                                                            fadeOut.FadeOut(true);
                                                        };
                               screenFade.FadeIn();

@@ -20,7 +20,7 @@ internal class Projectile : StackedSprite
     {
         this.target = target;
         this.damage = damage;
-        life = Random.Range(2f, 5f);
+        life = Random.Range(GameSettings.PROJECTILE_MIN_LIFE, GameSettings.PROJECTILE_MAX_LIFE);
         speed = 200f;
     }
 

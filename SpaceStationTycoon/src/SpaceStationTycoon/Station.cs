@@ -25,7 +25,7 @@ namespace SpaceStationTycoon
 		{
 			this.isMainBase = isMainBase;
 
-			MaxHealth = 1000f;
+			MaxHealth = GameSettings.STATION_MAX_HEALTH;
 			Health = MaxHealth;
 			
 			if (isMainBase)

@@ -6,7 +6,7 @@ namespace GameCore.UI
     {
         public StackedSpriteUI(TiledTexture tiledTexture) : base(tiledTexture)
         {
-            layer = 6;
+            layer = (int)Scene.Layer.UI;
         }
 
         public override bool IsVisible => true;
