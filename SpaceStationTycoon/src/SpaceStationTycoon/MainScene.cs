@@ -103,13 +103,13 @@ namespace SpaceStationTycoon
             Player.Instance.Resources = GameSettings.START_RESOURCES;
             buildMenu = new BuildMenu(canvas);
 
-            resourcePanel = new Image(Assets.GetAsset<SlicedTexture>("panelHighlightBlueSliced")) { Parent = canvas, Pivot = new Vector2(0, 0), Size = new Vector2(200, 32) }; ;
+            resourcePanel = new Image(Assets.GetAsset<SlicedTexture>("panelHighlightBlueSliced")) { Parent = canvas, Pivot = new Vector2(0, 0), Size = new Vector2(200, 32) };
             resourcePanel.layout = (r) => r.Position = new Vector2(8, 8);
 
             resourceImage = new Image(Assets.GetAsset<Texture2D>("crystalIcon")) { Parent = resourcePanel, Pivot = new Vector2(0, 0.5f), Size = new Vector2(16, 16) };
             resourceImage.layout = (r) => r.LocalPosition = new Vector2(4, r.Parent.Size.Y / 2);
             
-            resourceText = new Text(Assets.GetAsset<SpriteFont>("MatchupPro")) { Parent = resourceImage, Alignment = Alignment.MiddleLeft, Size = new Vector2(100, 32), Pivot = new Vector2(0, 0.5f) }; ;
+            resourceText = new Text(Assets.GetAsset<SpriteFont>("MatchupPro")) { Parent = resourceImage, Alignment = Alignment.MiddleLeft, Size = new Vector2(100, 32), Pivot = new Vector2(0, 0.5f) };
             resourceText.layout = (r) => r.LocalPosition = new Vector2(r.Parent.Size.X + 4, 0);
             resourceText.text = (int)Player.Instance.Resources + "";
             resourceText.FontSize = 2;
